@@ -35,6 +35,7 @@ public class PlayerProfile : MonoBehaviour
         // data loaded below.
         cloudSave.Initialize (CloudSaveLoaded);
         LoadValues ();
+        RestoreBackup ();
         SocialController.LoginChangedListeners += LoginChanged;
     }
 
@@ -473,7 +474,8 @@ public class PlayerProfile : MonoBehaviour
             adsRemoved = new SaltedBool (false, UnityEngine.Random.Range (-1000, 1000));
             gamesPlayed = new SaltedInt (0, UnityEngine.Random.Range (-1000, 1000));
 
-            unlockedPlaneIds = new List<int>();
+            // Plane 0 is owned from the start.
+            unlockedPlaneIds = new List<int> { 0 };
             yesterdayGameDate = string.Empty;
             subsequentDaysPlayed = new SaltedInt (0, UnityEngine.Random.Range (-1000, 1000));
 

@@ -72,7 +72,7 @@ public class PlayerTrail : MonoBehaviour {
 		float absTilt = Mathf.Abs (tilt);
 
 		trailLeft.transform.localPosition = new Vector3(trailLeft.transform.localPosition.x, leftBaseY * GetPositionAdjustment (absTilt, flip), trailLeft.transform.localPosition.z);
-		trailRight.transform.localPosition = new Vector3(trailLeft.transform.localPosition.x, rightBaseY * GetPositionAdjustment (absTilt, !flip), trailLeft.transform.localPosition.z);
+		trailRight.transform.localPosition = new Vector3(trailRight.transform.localPosition.x, rightBaseY * GetPositionAdjustment (absTilt, !flip), trailRight.transform.localPosition.z);
 	}
 		
 	/// <summary>
