@@ -150,7 +150,7 @@ public class FlightTests : SceneTest {
 		Assert.True (scene.player.Active);
 		Assert.True (missile.gameObject.activeSelf);
 
-		string saved = PlayerPrefs.GetString ("profile");
+		ExpectSave ();
 		missile.transform.position = new Vector3 (100, 100);
 		GameScene.Step (1);
 		missile.transform.position = scene.player.transform.position;
@@ -161,18 +161,18 @@ public class FlightTests : SceneTest {
 		Assert.False (scene.player.GetComponent<Collider2D> ().enabled);
 		Assert.False (missile.gameObject.activeSelf);
 		Assert.True (scene.explosionAudio.isPlaying);
-		GameScene.WaitForSave (saved);
+		WaitForSave ();
 
 		// Without game sound the explosion is silent.
 		GameScene.Set (SoundController.instance, "gameSoundEnabled", false);
 		scene.explosionAudio.isPlaying = false;
 		GameController.instance.StartGame (GameMode.Normal);
-		saved = PlayerPrefs.GetString ("profile");
+		ExpectSave ();
 		MissileAtThePlane ();
 		GameScene.Step (1);
 		Assert.False (scene.player.Active);
 		Assert.False (scene.explosionAudio.isPlaying);
-		GameScene.WaitForSave (saved);
+		WaitForSave ();
 	}
 
 	[Fact]

@@ -17,7 +17,7 @@ public class RoundTests : SceneTest {
 	[Fact]
 	public void ARoundSpawnsMissilesAroundThePlaneOneReachesItAndGameOverHandsTheRoundOn () {
 		Start ();
-		string saved = PlayerPrefs.GetString ("profile");
+		ExpectSave ();
 		GameController.instance.StartGame (GameMode.Normal);
 		Assert.Equal (GameState.States.Running, GameState.instance.State);
 		while (Spawned.Count == 0) {
@@ -37,8 +37,7 @@ public class RoundTests : SceneTest {
 		Assert.False (missile.gameObject.activeSelf);
 		Assert.Equal (1, PlayerProfile.instance.GamesPlayed);
 		Assert.Equal (10, Social.achievements["games-played"].percentCompleted, 3);
-		GameScene.WaitForSave (saved);
-		Assert.NotEqual (saved, PlayerPrefs.GetString ("profile"));
+		WaitForSave ();
 	}
 
 	[Fact]

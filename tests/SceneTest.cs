@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
@@ -44,6 +45,23 @@ public abstract class SceneTest : IDisposable {
 		}
 		scene = GameScene.Load ();
 		GameScene.Step (1);
+	}
+
+	private string savedProfile;
+	private byte[] savedCloud;
+
+	/// <summary>
+	/// Before a call that saves: the profile is encrypted on a worker thread, written to
+	/// PlayerPrefs in a later FixedUpdate and uploaded to the cloud. WaitForSave waits for both.
+	/// </summary>
+	protected void ExpectSave () {
+		savedProfile = PlayerPrefs.GetString ("profile");
+		savedCloud = SavedGames.CloudStorage.Read ();
+	}
+
+	protected void WaitForSave () {
+		GameScene.WaitForSave (savedProfile);
+		Assert.True (SpinWait.SpinUntil (() => SavedGames.CloudStorage.Read () != savedCloud, 5000));
 	}
 
 	protected static object Get (object target, string field) {
