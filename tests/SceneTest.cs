@@ -74,5 +74,6 @@ public abstract class SceneTest : IDisposable {
 
 	public void Dispose () {
 		EngineLoop.DestroyAll ();
+		File.Delete (PlayerPrefs.path);
 	}
 }
