@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -146,17 +145,6 @@ public class GameScene {
 
 	public static void Step (int frames) {
 		for (int i = 0; i < frames; i++) {
-			EngineLoop.Step (FrameTime);
-		}
-	}
-
-	/// <summary>
-	/// The profile encrypts on a worker thread and writes PlayerPrefs in a later FixedUpdate:
-	/// steps frames until the stored profile changes.
-	/// </summary>
-	public static void WaitForSave (string before) {
-		for (int i = 0; i < 500 && PlayerPrefs.GetString ("profile") == before; i++) {
-			Thread.Sleep (10);
 			EngineLoop.Step (FrameTime);
 		}
 	}

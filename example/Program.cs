@@ -17,13 +17,13 @@ public static class Program {
 		GameController.instance.StartGame (GameMode.Normal);
 		Input.mousePosition = new Vector3 (700, 600);
 		Input.SetMouseButton (0, true);
-		string saved = PlayerPrefs.GetString ("profile");
 		int frames = 0;
 		for (; GameState.instance.State == GameState.States.Running && frames < 36000; frames++) {
 			EngineLoop.Step (GameScene.FrameTime);
 		}
 		Input.SetMouseButton (0, false);
-		GameScene.WaitForSave (saved);
+		// The next FixedUpdate writes the saved profile to PlayerPrefs.
+		EngineLoop.Step (GameScene.FrameTime);
 
 		Console.WriteLine ("Round over after " + (frames * GameScene.FrameTime).ToString ("0.0") + " s, state " + GameState.instance.State);
 		Console.WriteLine ("Games played " + profile.GamesPlayed + ", best score " + profile.BestNormalScore + ", points " + profile.Points);

@@ -206,9 +206,9 @@ public class PlayerProfile : MonoBehaviour
             TotalSpeedsCollected += gameState.NumSpeedsCollected;
         }
         UpdateSubsequentDaysPlayed ();
-        // Save runs on a worker thread; it only encrypts into profileToSave and starts the cloud
-        // save, and FixedUpdate writes PlayerPrefs on the main thread.
-        new System.Threading.Thread (Save).Start ();
+        // Save only encrypts into profileToSave and starts the cloud save; FixedUpdate writes
+        // PlayerPrefs.
+        Save ();
         DispatchChanged ();
         return bestScore;
     }
@@ -340,7 +340,7 @@ public class PlayerProfile : MonoBehaviour
             return;
         }
         profileData.adsRemoved.Value = adsRemoved;
-        new System.Threading.Thread (Save).Start ();
+        Save ();
         DispatchChanged ();
     }
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
@@ -51,8 +50,8 @@ public abstract class SceneTest : IDisposable {
 	private byte[] savedCloud;
 
 	/// <summary>
-	/// Before a call that saves: the profile is encrypted on a worker thread, written to
-	/// PlayerPrefs in a later FixedUpdate and uploaded to the cloud. WaitForSave waits for both.
+	/// Before a call that saves: the profile is uploaded to the cloud by the call and written to
+	/// PlayerPrefs in the next FixedUpdate. WaitForSave steps that frame and checks both.
 	/// </summary>
 	protected void ExpectSave () {
 		savedProfile = PlayerPrefs.GetString ("profile");
@@ -60,8 +59,9 @@ public abstract class SceneTest : IDisposable {
 	}
 
 	protected void WaitForSave () {
-		GameScene.WaitForSave (savedProfile);
-		Assert.True (SpinWait.SpinUntil (() => SavedGames.CloudStorage.Read () != savedCloud, 5000));
+		GameScene.Step (1);
+		Assert.NotEqual (savedProfile, PlayerPrefs.GetString ("profile"));
+		Assert.True (SavedGames.CloudStorage.Read () != savedCloud);
 	}
 
 	protected static object Get (object target, string field) {
