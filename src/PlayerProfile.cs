@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -215,24 +216,28 @@ public class PlayerProfile : MonoBehaviour
 
     /// <summary>
     /// Compares against the last date played. A gap of exactly one whole day extends the streak,
-    /// more restarts it at 1, and under a day leaves it as is. The date is stored with
-    /// ToShortDateString and read back with DateTime.Parse, so both depend on the current culture.
+    /// more restarts it at 1, and under a day leaves it as is. The date is stored in the invariant
+    /// culture, so it reads the same under any culture.
     /// </summary>
     private void UpdateSubsequentDaysPlayed()
     {
         DateTime currentDateTime = DateTime.Now;
         if (profileData.yesterdayGameDate.Length == 0) {
-            profileData.yesterdayGameDate = currentDateTime.ToShortDateString ();
+            profileData.yesterdayGameDate = currentDateTime.ToString ("d", CultureInfo.InvariantCulture);
             profileData.subsequentDaysPlayed.Value = 1;
         } else {
-            DateTime yesterday = DateTime.Parse (profileData.yesterdayGameDate);
+            DateTime yesterday;
+            if (!DateTime.TryParse (profileData.yesterdayGameDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out yesterday)) {
+                // Dates stored before were written in the device's culture.
+                DateTime.TryParse (profileData.yesterdayGameDate, out yesterday);
+            }
             TimeSpan timeSpan = currentDateTime.Subtract (yesterday);
             int dayDiff = timeSpan.Days;
             if (dayDiff == 1) {
-                profileData.yesterdayGameDate = currentDateTime.ToShortDateString ();
+                profileData.yesterdayGameDate = currentDateTime.ToString ("d", CultureInfo.InvariantCulture);
                 profileData.subsequentDaysPlayed.Value = (int)profileData.subsequentDaysPlayed + 1;
             } else if (dayDiff > 1) {
-                profileData.yesterdayGameDate = currentDateTime.ToShortDateString ();
+                profileData.yesterdayGameDate = currentDateTime.ToString ("d", CultureInfo.InvariantCulture);
                 profileData.subsequentDaysPlayed.Value = 1;
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using Encryption;
 using UnityEngine;
@@ -171,6 +172,19 @@ public class ProfileTests : SceneTest {
 			RecordRound (GameMode.Normal, 1);
 			Assert.Equal (expected[i], Profile.SubsequentDaysPlayed);
 		}
+
+		// A date stored under one culture reads the same under another.
+		StoreProfile ("{\"sDaysPlayed\":2,\"YGD\":\"" + DateTime.Now.AddDays (-1).ToString ("d", new CultureInfo ("en-US")) + "\"}");
+		Start ();
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo ("th-TH");
+		try {
+			RecordRound (GameMode.Normal, 1);
+		}
+		finally {
+			CultureInfo.CurrentCulture = culture;
+		}
+		Assert.Equal (3, Profile.SubsequentDaysPlayed);
 	}
 
 	[Fact]
