@@ -31,6 +31,11 @@ public class PlayerInput : MonoBehaviour {
 		Settings.InputChangedListeners += OnInputChanged;
 		GameState.StateChangedListeners += OnStateChanged;
 	}
+
+	void OnDestroy () {
+		Settings.InputChangedListeners -= OnInputChanged;
+		GameState.StateChangedListeners -= OnStateChanged;
+	}
 	
 	private void OnStateChanged (GameState.States state) {
 		this.state = state;

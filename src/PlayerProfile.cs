@@ -45,6 +45,11 @@ public class PlayerProfile : MonoBehaviour
         UpdatePlanes ();
     }
 
+    void OnDestroy ()
+    {
+        SocialController.LoginChangedListeners -= LoginChanged;
+    }
+
     void LoadValues ()
     {
         profileData = new ProfileData ();

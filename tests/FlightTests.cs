@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -113,6 +114,17 @@ public class FlightTests : SceneTest {
 		GameState.instance.State = GameState.States.GameOver;
 		Assert.False (scene.joystick.enabled);
 		Assert.False (scene.buttons.gameObject.activeSelf);
+
+		// A reloaded scene leaves only the new objects listening.
+		EngineLoop.DestroyAll ();
+		scene = GameScene.Load ();
+		GameScene.Step (1);
+		Assert.Equal (new [] { 1, 1, 2 }, new [] { Listeners (typeof (Settings), "InputChangedListeners"),
+			Listeners (typeof (GameState), "StateChangedListeners"), Listeners (typeof (SocialController), "LoginChangedListeners") });
+	}
+
+	private static int Listeners (System.Type type, string name) {
+		return ((System.Delegate)type.GetField (name, BindingFlags.Static | BindingFlags.NonPublic).GetValue (null)).GetInvocationList ().Length;
 	}
 
 	[Fact]
