@@ -95,9 +95,11 @@ public class AchievementsController : MonoBehaviour {
 			// A Check result of 0 means nothing is reported.
 			if (progress > 0) {
 				Debug.Log ("Achievement: " + achievement.gameObject.name + ", progress: " + progress);
-				// Scales fractional progress (0 to 1) to a percentage. A completed check returns
-				// 100, so 10000 is reported.
-				progress *= 100;
+				// Scales fractional progress (0 to 1) to a percentage. A completed check already
+				// returns 100, which is reported as is.
+				if (progress < 100) {
+					progress *= 100;
+				}
 				Social.ReportProgress(achievement.Id, progress, (bool success) => {
 					if (success) {
 						Debug.Log("Reported achievement: " + achievement.gameObject.name + " (id: " + achievement.Id + ")");

@@ -107,7 +107,7 @@ public class PlayerTrail : MonoBehaviour {
 			minValue = adjustment2;
 			maxValue = adjustment3;
 			minTilt = 0.4f;
-			maxTilt = 0.5f;
+			maxTilt = 0.6f;
 		}
 		else if (tilt > 0.3f) {
 			minValue = adjustment1;

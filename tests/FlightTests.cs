@@ -197,6 +197,10 @@ public class FlightTests : SceneTest {
 		Assert.Equal (0.3f, scene.trail.trailRight.transform.localPosition.x);
 		Assert.Equal (-0.3f, scene.trail.trailLeft.transform.localPosition.y, 4);
 		Assert.Equal (-0.7f, scene.trail.trailRight.transform.localPosition.y, 4);
+		// Tilt 0.6 reaches the third adjustment, as 0.2 and 0.4 reach the first and second.
+		scene.trail.UpdateTrail (0, 0.6f, false);
+		Assert.Equal (-0.35f, scene.trail.trailLeft.transform.localPosition.y, 4);
+		Assert.Equal (-0.65f, scene.trail.trailRight.transform.localPosition.y, 4);
 	}
 
 	[Fact]

@@ -16,7 +16,7 @@ public class SocialTests : SceneTest {
 		ExpectSave ();
 		GameController.instance.GameOver (null);
 		WaitForSave ();
-		Assert.Equal (10000, Social.achievements["round-points"].percentCompleted);
+		Assert.Equal (100, Social.achievements["round-points"].percentCompleted);
 		Assert.Equal (10, Social.achievements["games-played"].percentCompleted, 3);
 		Assert.False (Social.achievements.ContainsKey ("round-stars"));
 
