@@ -59,6 +59,7 @@ public class Planes : MonoBehaviour
         for (int i = 1; i < numPlanes; i++) {
             PlaneShopItem plane = planes [i];
             plane.available = false;
+            plane.Refresh ();
         }
     }
 }

@@ -158,12 +158,18 @@ public class PlayerProfile : MonoBehaviour
         if (!PlayerPrefs.HasKey (NORMAL_SCORE_UPLOADED) || PlayerPrefs.GetInt (NORMAL_SCORE_UPLOADED) == 0) {
             SocialController.instance.SubmitScore ((int)profileData.normalLeaderboardScore, message, GameMode.Normal, (bool result) => {
                 Debug.Log ("Normal Score Reported: " + result);
+                if (result) {
+                    PlayerPrefs.SetInt (NORMAL_SCORE_UPLOADED, 1);
+                }
             });
         }
 
         if (!PlayerPrefs.HasKey (FAST_SCORE_UPLOADED) || PlayerPrefs.GetInt (FAST_SCORE_UPLOADED) == 0) {
             SocialController.instance.SubmitScore ((int)profileData.fastLeaderboardScore, message, GameMode.Fast, (bool result) => {
                 Debug.Log ("Normal Score Reported: " + result);
+                if (result) {
+                    PlayerPrefs.SetInt (FAST_SCORE_UPLOADED, 1);
+                }
             });
         }
     }
