@@ -10,7 +10,7 @@ public class GamesPlayedAchievement : Achievement {
 	/// </summary>
 	public override float Check (GameState gameState) {
 		if (PlayerProfile.instance.GamesPlayed < gamesPlayed) {
-			return (float)PlayerProfile.instance.GamesPlayed / (float)gamesPlayed;
+			return (float)PlayerProfile.instance.GamesPlayed / gamesPlayed;
 		}
 
 		Completed = true;

@@ -528,7 +528,7 @@ public class PlayerProfile : MonoBehaviour
                 }
                 if (jsonObject [ADS_REMOVED] != null) {
                     // Any nonzero number counts as true; ToJSON writes 2.
-                    adsRemoved.Value = jsonObject [ADS_REMOVED].AsInt == 0 ? false : true;
+                    adsRemoved.Value = jsonObject [ADS_REMOVED].AsInt != 0;
                 }
                 if (jsonObject [UNLOCKED_PLANES] != null) {
                     SimpleJSON.JSONArray planeIds = jsonObject [UNLOCKED_PLANES].AsArray;
@@ -538,7 +538,7 @@ public class PlayerProfile : MonoBehaviour
                     }
                 }
                 if (jsonObject [YESTERDAY_GAME_DATE] != null) {
-                    yesterdayGameDate = (string)jsonObject [YESTERDAY_GAME_DATE];
+                    yesterdayGameDate = jsonObject [YESTERDAY_GAME_DATE];
                 }
                 if (jsonObject [SUBSEQUENT_DAYS_PLAYED] != null) {
                     subsequentDaysPlayed.Value = jsonObject [SUBSEQUENT_DAYS_PLAYED].AsInt;
@@ -640,7 +640,7 @@ public class PlayerProfile : MonoBehaviour
     }
 
     public long Actions {
-        get { return (long)profileData.actions; }
+        get { return profileData.actions; }
     }
 
     public int SubsequentDaysPlayed {

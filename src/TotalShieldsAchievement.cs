@@ -10,7 +10,7 @@ public class TotalShieldsAchievement : Achievement {
 	/// </summary>
 	public override float Check (GameState gameState) {
 		if (PlayerProfile.instance.TotalShieldsCollected < numShields) {
-			return (float)PlayerProfile.instance.TotalShieldsCollected / (float)numShields;
+			return (float)PlayerProfile.instance.TotalShieldsCollected / numShields;
 		}
 
 		Completed = true;

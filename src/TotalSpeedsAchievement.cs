@@ -10,7 +10,7 @@ public class TotalSpeedsAchievement : Achievement {
 	/// </summary>
 	public override float Check (GameState gameState) {
 		if (PlayerProfile.instance.TotalSpeedsCollected < numSpeeds) {
-			return (float)PlayerProfile.instance.TotalSpeedsCollected / (float)numSpeeds;
+			return (float)PlayerProfile.instance.TotalSpeedsCollected / numSpeeds;
 		}
 
 		Completed = true;

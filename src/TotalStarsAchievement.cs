@@ -10,7 +10,7 @@ public class TotalStarsAchievement : Achievement {
 	/// </summary>
 	public override float Check (GameState gameState) {
 		if (PlayerProfile.instance.TotalStars < numStars) {
-			return (float)PlayerProfile.instance.TotalStars / (float)numStars;
+			return (float)PlayerProfile.instance.TotalStars / numStars;
 		}
 
 		Completed = true;

@@ -13,7 +13,7 @@ public class UnlockPlanesAchievement : Achievement {
 	/// </summary>
 	public override float Check (GameState gameState) {
 		if (PlayerProfile.instance.NumUnlockedPlanes < unlockedPlanes) {
-			return (float)PlayerProfile.instance.NumUnlockedPlanes / (float)unlockedPlanes;
+			return (float)PlayerProfile.instance.NumUnlockedPlanes / unlockedPlanes;
 		}
 
 		Completed = true;
