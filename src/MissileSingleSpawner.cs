@@ -43,8 +43,7 @@ public class MissileSingleSpawner : MissileSpawner
     bool AngleValid (float spawnAngle, float[] spawnAngles, int count, float minDelta)
     {
         for (int i = 0; i < count; i++) {
-            float angle = spawnAngles [i];
-            if (Mathf.Abs (angle - spawnAngle) < minDelta) {
+            if (Mathf.Abs (spawnAngles [i] - spawnAngle) < minDelta) {
                 return false;
             }
         }

@@ -242,8 +242,7 @@ public class PlayerProfile : MonoBehaviour
                 // Dates stored before were written in the device's culture.
                 DateTime.TryParse (profileData.yesterdayGameDate, out yesterday);
             }
-            TimeSpan timeSpan = currentDateTime.Subtract (yesterday);
-            int dayDiff = timeSpan.Days;
+            int dayDiff = currentDateTime.Subtract (yesterday).Days;
             if (dayDiff == 1) {
                 profileData.yesterdayGameDate = currentDateTime.ToString ("d", CultureInfo.InvariantCulture);
                 profileData.subsequentDaysPlayed.Value = (int)profileData.subsequentDaysPlayed + 1;

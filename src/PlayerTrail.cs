@@ -125,14 +125,13 @@ public class PlayerTrail : MonoBehaviour {
 			return baseValue;
 		}
 
-		float min = minValue;
 		float diff = maxValue - minValue;
 		// Maps tilt onto the band: minTilt gives minValue and maxTilt gives maxValue. Example:
 		// band 0 to 0.2 with tilt 0.15 gives 75% of the way from 1 to adjustment1.
 		float multiplier = 1 / (maxTilt - minTilt);
 		float add = -multiplier * minTilt;
 
-		return diff * (multiplier * tilt + add) + min;
+		return diff * (multiplier * tilt + add) + minValue;
 	}
 
 	public void Stop () {

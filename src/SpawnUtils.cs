@@ -44,8 +44,7 @@ public class SpawnUtils {
 	}
 
 	public static float RandomizeAngle (FloatRange angleRange) {
-		float spawnAngle = Random.Range (angleRange.min, angleRange.max);
-		return spawnAngle;
+		return Random.Range (angleRange.min, angleRange.max);
 	}
 
 	/// <summary>
