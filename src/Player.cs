@@ -118,8 +118,7 @@ public class Player : MonoBehaviour {
 
 	private float GetTurnBasedEndAngle (float deltaTime) {
 		// Rigidbody rotation is in degrees; the angle math here uses radians.
-		float currentAngle = rb2d.rotation
-		 * Mathf.Deg2Rad;
+		float currentAngle = rb2d.rotation * Mathf.Deg2Rad;
 		if (normalizedTurn == 0) {
 			ReduceTilt (deltaTime);
 			return currentAngle;

@@ -80,7 +80,7 @@ public class PlayerInput : MonoBehaviour {
 		}
 	}
 
-	private void JoystickMoved (Vector3 position, CNAbstractController c) {
+	private void JoystickMoved (Vector3 position, CNAbstractController controller) {
 		player.TargetAngle = Mathf.Atan2 (position.y, position.x);
 	}
 
