@@ -24,6 +24,8 @@ public class PlayerProfile : MonoBehaviour
 
     private const string BACKUP_RESTORED = "backupRestored";
 
+    private const string GAME_DATE_FORMAT = "yyyy-MM-dd";
+
     void Awake ()
     {
         // Keeps one instance; a duplicate destroys its object but still runs the rest of Awake.
@@ -227,27 +229,27 @@ public class PlayerProfile : MonoBehaviour
 
     /// <summary>
     /// Compares against the last date played. A gap of exactly one whole day extends the streak,
-    /// more restarts it at 1, and under a day leaves it as is. The date is stored in the invariant
-    /// culture, so it reads the same under any culture.
+    /// more restarts it at 1, and under a day leaves it as is. The date is stored as year-month-day
+    /// in the invariant culture, so it reads the same under any culture.
     /// </summary>
     private void UpdateSubsequentDaysPlayed()
     {
         DateTime currentDateTime = DateTime.Now;
         if (profileData.yesterdayGameDate.Length == 0) {
-            profileData.yesterdayGameDate = currentDateTime.ToString ("d", CultureInfo.InvariantCulture);
+            profileData.yesterdayGameDate = currentDateTime.ToString (GAME_DATE_FORMAT, CultureInfo.InvariantCulture);
             profileData.subsequentDaysPlayed.Value = 1;
         } else {
             DateTime yesterday;
-            if (!DateTime.TryParse (profileData.yesterdayGameDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out yesterday)) {
+            if (!DateTime.TryParseExact (profileData.yesterdayGameDate, GAME_DATE_FORMAT, CultureInfo.InvariantCulture, DateTimeStyles.None, out yesterday)) {
                 // Dates stored before were written in the device's culture.
                 DateTime.TryParse (profileData.yesterdayGameDate, out yesterday);
             }
             int dayDiff = currentDateTime.Subtract (yesterday).Days;
             if (dayDiff == 1) {
-                profileData.yesterdayGameDate = currentDateTime.ToString ("d", CultureInfo.InvariantCulture);
+                profileData.yesterdayGameDate = currentDateTime.ToString (GAME_DATE_FORMAT, CultureInfo.InvariantCulture);
                 profileData.subsequentDaysPlayed.Value = (int)profileData.subsequentDaysPlayed + 1;
             } else if (dayDiff > 1) {
-                profileData.yesterdayGameDate = currentDateTime.ToString ("d", CultureInfo.InvariantCulture);
+                profileData.yesterdayGameDate = currentDateTime.ToString (GAME_DATE_FORMAT, CultureInfo.InvariantCulture);
                 profileData.subsequentDaysPlayed.Value = 1;
             }
         }

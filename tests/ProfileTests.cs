@@ -173,18 +173,22 @@ public class ProfileTests : SceneTest {
 			Assert.Equal (expected[i], Profile.SubsequentDaysPlayed);
 		}
 
-		// A date stored under one culture reads the same under another.
-		StoreProfile ("{\"sDaysPlayed\":2,\"YGD\":\"" + DateTime.Now.AddDays (-1).ToString ("d", new CultureInfo ("en-US")) + "\"}");
-		Start ();
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo ("th-TH");
-		try {
-			RecordRound (GameMode.Normal, 1);
+		// A stored date reads the same under another culture, and an older date written in the
+		// device's culture is read in that culture.
+		string[][] dates = { new [] { "yyyy-MM-dd", "", "th-TH" }, new [] { "d", "de-DE", "de-DE" } };
+		foreach (string[] date in dates) {
+			StoreProfile ("{\"sDaysPlayed\":2,\"YGD\":\"" + DateTime.Now.AddDays (-1).ToString (date[0], new CultureInfo (date[1])) + "\"}");
+			Start ();
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo (date[2]);
+			try {
+				RecordRound (GameMode.Normal, 1);
+			}
+			finally {
+				CultureInfo.CurrentCulture = culture;
+			}
+			Assert.Equal (3, Profile.SubsequentDaysPlayed);
 		}
-		finally {
-			CultureInfo.CurrentCulture = culture;
-		}
-		Assert.Equal (3, Profile.SubsequentDaysPlayed);
 	}
 
 	[Fact]
